@@ -82,8 +82,16 @@ namespace AppServer {
             return "\"" + provider.Replace("\"", "\"\"") + "\"";
         }
         
+        private static object[] Columnas(string provider) {
+            return Consultar("PRAGMA table_info(" + Tabla(provider) + ")").Select(f => f[1]).ToArray();
+        }
+        
         private static string PrimeraColumna(string provider) {
-            return Tabla((string)Consultar("PRAGMA table_info(" + Tabla(provider) + ")")[0][1]);
+            return Tabla((string)Columnas(provider)[0]);
+        }
+        
+        private static string Marcadores(object[] valores) {
+            return string.Join(", ", valores.Select((v, i) => "@p" + (i + 1)));
         }
         
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData) {
@@ -92,7 +100,7 @@ namespace AppServer {
             foreach (object fila in Valores(Delta)) {
                 object[] valores = Valores(fila);
                 try {
-                    Consultar("INSERT INTO " + Tabla(ProviderName) + " VALUES (" + string.Join(", ", valores.Select((v, i) => "@p" + (i + 1))) + ")", valores);
+                    Consultar("INSERT INTO " + Tabla(ProviderName) + " VALUES (" + Marcadores(valores) + ")", valores);
                 }
                 catch (SqliteException) {
                     fallidas.Add(fila);
@@ -105,7 +113,7 @@ namespace AppServer {
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData) {
             Linea("AS_GetRecords", ProviderName, Count, Options, CommandText, Params);
             string sql = string.IsNullOrEmpty(CommandText) ? "SELECT * FROM " + Tabla(ProviderName) : CommandText;
-            object[] filas = Consultar(sql, Params ?? new object[0]).ToArray<object>();
+            object[] filas = Consultar(sql, Valores(Params)).ToArray<object>();
             if ((Count >= 0 && Count < filas.Length)) {
                 filas = filas.Take(Count).ToArray();
             }
@@ -115,8 +123,7 @@ namespace AppServer {
         
         public object AS_DataRequest(string ProviderName, object[] Data) {
             Linea("AS_DataRequest", ProviderName, Data);
-            string lista = string.Join(", ", Data.Select((v, i) => "@p" + (i + 1)));
-            return Consultar("SELECT * FROM " + Tabla(ProviderName) + " WHERE " + PrimeraColumna(ProviderName) + " IN (" + lista + ")", Data).ToArray<object>();
+            return Consultar("SELECT * FROM " + Tabla(ProviderName) + " WHERE " + PrimeraColumna(ProviderName) + " IN (" + Marcadores(Data) + ")", Data).ToArray<object>();
         }
         
         public object AS_GetProviderNames() {
@@ -126,7 +133,7 @@ namespace AppServer {
         
         public object AS_GetParams(string ProviderName, ref object OwnerData) {
             Linea("AS_GetParams", ProviderName);
-            return Consultar("PRAGMA table_info(" + Tabla(ProviderName) + ")").Select(f => f[1]).ToArray();
+            return Columnas(ProviderName);
         }
         
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData) {
