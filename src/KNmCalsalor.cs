@@ -34,17 +34,17 @@ namespace KNmCalsalorBD {
         /// <summary>
         /// Rebuilds the channel from the last address pair given to Set_Appserver and replays the
         /// last login payload. Set_Appserver must have been called once, or the pair is null. A
-        /// login result of 1 is treated as failure and surfaces as a COMException carrying the
-        /// server's error text.
+        /// login result of 1, or a login that itself hits a communication error or timeout, is
+        /// treated as failure and surfaces as a COMException carrying the error text.
         /// </summary>
         private void InicializaServer() {
             Set_Appserver(g_valueA, g_valueB);
             // ProgramLogin overwrites g_data_in with the same payload it is handed here, so
-            // replaying keeps the stored login unchanged. If that call itself hits a communication
-            // error or timeout it returns 0, which passes this check, and the retry that follows
-            // runs on a channel that may still be unusable.
-            if ((ProgramLogin(g_data_in, out g_data_out, out g_Txterror) 
-                        == 1)) {
+            // replaying keeps the stored login unchanged. A communication error or timeout in that
+            // call returns 0 as well, and leaves the int 0 in g_data_out in place of the array.
+            if (((ProgramLogin(g_data_in, out g_data_out, out g_Txterror) 
+                        == 1) 
+                        || (g_data_out is int))) {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
@@ -467,12 +467,15 @@ namespace KNmCalsalorBD {
         
         /// <summary>
         /// Both values are passed through to KactusDiscovery.ServiceWrapper unchanged and are kept
-        /// so InicializaServer can build a new channel later. Calling this method replaces the old
-        /// channel without closing it.
+        /// so InicializaServer can build a new channel later. The old channel, which may be broken,
+        /// is aborted before it is replaced.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB) {
             g_valueA = valueA;
             g_valueB = valueB;
+            if ((com != null)) {
+                ((System.ServiceModel.IClientChannel)(com)).Abort();
+            }
             com = new KactusDiscovery.ServiceWrapper<global::KNmCalsalorBD.ServiceReference.IAppServerService>(valueA, valueB).Channel;
         }
         

@@ -75,6 +75,9 @@ namespace KNmCalsalorBD.Tests {
             Assert.Equal(new object[] { "ana" }, salida);
             Assert.Equal(1, Login("otra"));
             Assert.Equal("Usuario o clave no validos", error);
+            // Each Set_Appserver releases the channel it replaces, or the server stops taking new ones.
+            System.Threading.Tasks.Task inicios = System.Threading.Tasks.Task.Run(() => { for (int i = 0; i < 20; i++) { Assert.Equal(0, Login("clave")); } });
+            Assert.True(inicios.Wait(TimeSpan.FromSeconds(30)));
             // Mono's channel connects when it is created: the server is lost after Set_Appserver.
             Reabrir("clave");
             Assert.Equal(0, cliente.ProgramLogin(new object[] { "ana", "clave" }, out salida, out error));
@@ -156,11 +159,18 @@ namespace KNmCalsalorBD.Tests {
             object parametros = DBNull.Value;
             Assert.Equal(3, ((object[])cliente.AS_GetRecords("t_reconexion", -1, out filas, 0, "", ref parametros, ref owner)).Length);
             Reabrir("otra");
+            TcpListener corta = new TcpListener(IPAddress.Loopback, puerto);
             try {
                 COMException rechazo = Assert.Throws<COMException>(() => cliente.AS_GetRecords("t_reconexion", -1, out filas, 0, "", ref parametros, ref owner));
                 Assert.Equal("Usuario o clave no validos", rechazo.Message);
+                // The server takes the new connection and drops it: the replayed login fails.
+                host.Close();
+                corta.Start();
+                corta.BeginAcceptSocket(r => corta.EndAcceptSocket(r).Close(), null);
+                Assert.Throws<COMException>(() => cliente.AS_GetRecords("t_reconexion", -1, out filas, 0, "", ref parametros, ref owner));
             }
             finally {
+                corta.Stop();
                 Reabrir("clave");
             }
         }
