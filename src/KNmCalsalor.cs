@@ -276,12 +276,12 @@ namespace KNmCalsalorBD {
                 throw new System.Runtime.InteropServices.COMException(Exception.Message);
             }
             catch (System.ServiceModel.CommunicationException Exception) {
-                p_data_out = ((object)(0));
+                p_data_out = 0;
                 p_txtError = Exception.Message;
                 return 0;
             }
             catch (System.TimeoutException Exception) {
-                p_data_out = ((object)(0));
+                p_data_out = 0;
                 p_txtError = Exception.Message;
                 return 0;
             }
@@ -491,7 +491,7 @@ namespace KNmCalsalorBD {
                     ((System.ServiceModel.IClientChannel)(com)).Abort();
                 }
                 else {
-                    ((System.ServiceModel.ICommunicationObject)(((System.ServiceModel.IClientChannel)(com)))).Close();
+                    ((System.ServiceModel.IClientChannel)(com)).Close();
                 }
             }
         }
