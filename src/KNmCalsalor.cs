@@ -150,23 +150,23 @@ namespace KNmCalsalorBD {
         /// InvalidCastException before the try and escapes without being wrapped as a COMException.
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data) {
-            object[] ObjetoVarianteOld;
+            object[] ObjetoVariante;
             if (!(Data is System.DBNull)) {
-                ObjetoVarianteOld = ((object[])(Data));
+                ObjetoVariante = ((object[])(Data));
             } else {
-                ObjetoVarianteOld = new object[1];
-                ObjetoVarianteOld[0] = "";
+                ObjetoVariante = new object[1];
+                ObjetoVariante[0] = "";
             }
             
             try {
-                return com.AS_DataRequest(ProviderName, ObjetoVarianteOld);
+                return com.AS_DataRequest(ProviderName, ObjetoVariante);
             }
             catch (System.ServiceModel.FaultException Exception) {
                 throw new System.Runtime.InteropServices.COMException(Exception.Message);
             }
             catch (System.ServiceModel.CommunicationException) {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, ObjetoVarianteOld);
+                return com.AS_DataRequest(ProviderName, ObjetoVariante);
             }
             catch (System.TimeoutException Exception) {
                 throw new System.Runtime.InteropServices.COMException((Exception.GetType().FullName + Message));
@@ -266,9 +266,8 @@ namespace KNmCalsalorBD {
                 p_txtError) {
             try {
                 g_data_in = p_data_in;
-                object[] pDataIn = ((object[])(p_data_in));
                 object[] pDataOut;
-                int ProgramLoginRet = com.ProgramLogin(pDataIn, out pDataOut, out p_txtError);
+                int ProgramLoginRet = com.ProgramLogin(((object[])(p_data_in)), out pDataOut, out p_txtError);
                 p_data_out = pDataOut;
                 return ProgramLoginRet;
             }
@@ -364,10 +363,9 @@ namespace KNmCalsalorBD {
         public void BuscarPathProgramaArreglo(object pArrPrograma, string pStParams, string 
                 pStTipUsua, string pStCodUsua, out object pDataOUT) {
             try {
-                object[] pArrProgramaIn = ((object[])(pArrPrograma));
-                object[] pDataOutOut;
-                com.BuscarPathProgramaArreglo(pArrProgramaIn, pStParams, pStTipUsua, pStCodUsua, out pDataOutOut);
-                pDataOUT = pDataOutOut;
+                object[] pDataOut;
+                com.BuscarPathProgramaArreglo(((object[])(pArrPrograma)), pStParams, pStTipUsua, pStCodUsua, out pDataOut);
+                pDataOUT = pDataOut;
             }
             catch (System.ServiceModel.FaultException Exception) {
                 throw new System.Runtime.InteropServices.COMException(Exception.Message);
@@ -385,9 +383,7 @@ namespace KNmCalsalorBD {
         
         public int GenerarRMT(object pDataIN) {
             try {
-                object[] pDataInIn = ((object[])(pDataIN));
-                int GenerarRMTRet = com.GenerarRMT(pDataInIn);
-                return GenerarRMTRet;
+                return com.GenerarRMT(((object[])(pDataIN)));
             }
             catch (System.ServiceModel.FaultException Exception) {
                 throw new System.Runtime.InteropServices.COMException(Exception.Message);
@@ -405,8 +401,7 @@ namespace KNmCalsalorBD {
         
         public void AsignaEmpresa(object pDataIN) {
             try {
-                object[] pDataInIn = ((object[])(pDataIN));
-                com.AsignaEmpresa(pDataInIn);
+                com.AsignaEmpresa(((object[])(pDataIN)));
             }
             catch (System.ServiceModel.FaultException Exception) {
                 throw new System.Runtime.InteropServices.COMException(Exception.Message);
@@ -423,16 +418,15 @@ namespace KNmCalsalorBD {
         }
         
         /// <summary>
-        /// The payload is cast again inside each retry block because the cast in the try block is
-        /// not visible to the catch blocks. A cast failure lands in the general catch.
+        /// A payload that is not an object[] fails the cast in the try block and lands in the
+        /// general catch.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError) {
             try
             {
-                object[] dataInOld = ((object[])(pDataIN));
-                object[] dataOutOld;
-                int EjecutarSQLRet = com.EjecutarSQL(dataInOld, out dataOutOld, out pStError);
-                pDataOUT = dataOutOld;
+                object[] pDataOut;
+                int EjecutarSQLRet = com.EjecutarSQL(((object[])(pDataIN)), out pDataOut, out pStError);
+                pDataOUT = pDataOut;
                 return EjecutarSQLRet;
             }
             catch (System.ServiceModel.FaultException Exception)
@@ -443,19 +437,17 @@ namespace KNmCalsalorBD {
             catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
-                object[] dataInOld = ((object[])(pDataIN));
-                object[] dataOutOld;
-                int EjecutarSQLRet = com.EjecutarSQL(dataInOld, out dataOutOld, out pStError);
-                pDataOUT = dataOutOld;
+                object[] pDataOut;
+                int EjecutarSQLRet = com.EjecutarSQL(((object[])(pDataIN)), out pDataOut, out pStError);
+                pDataOUT = pDataOut;
                 return EjecutarSQLRet;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] dataInOld = ((object[])(pDataIN));
-                object[] dataOutOld;
-                int EjecutarSQLRet = com.EjecutarSQL(dataInOld, out dataOutOld, out pStError);
-                pDataOUT = dataOutOld;
+                object[] pDataOut;
+                int EjecutarSQLRet = com.EjecutarSQL(((object[])(pDataIN)), out pDataOut, out pStError);
+                pDataOUT = pDataOut;
                 return EjecutarSQLRet;
             }
             catch (System.Exception Exception)
